@@ -1,0 +1,222 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Runtime.Caching;
+using Melnotro.Alnevio;
+using Melnotro.Alnevio.Attributes;
+using Melnotro.Alnevio.Dto;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Tests.Client
+{
+    public class ClientTests
+    {
+        private class Log : IRequestLog
+        {
+            public readonly List<RequestInfo> Entries = new List<RequestInfo>();
+
+            public void LogRequest(RequestInfo requestInfo)
+            {
+                Entries.Add(requestInfo);
+            }
+        }
+
+        private static AlnevioClient NewClient(IRequestLog log = null)
+        {
+            return new AlnevioClient(TestServer.Address, TestServer.Key, TestServer.Secret, log);
+        }
+
+        private static string RouteOf<T>()
+        {
+            return typeof(T).GetCustomAttribute<RouteAttribute>().Path;
+        }
+
+        [Fact]
+        public void SignsInOnceAndReusesTheSessionCookie()
+        {
+            MemoryCache.Default.Remove("CookieContainer");
+            var server = TestServer.Instance;
+            var signIns = server.SignIns;
+            NewClient().GetExchangeRates(new RequestExchangeRates());
+            NewClient().GetSubscriptionStatus(new RequestSubscriptionStatus());
+            Assert.Equal(signIns + 1, server.SignIns);
+            var cookies = (CookieContainer)MemoryCache.Default.Get("CookieContainer");
+            Assert.NotNull(cookies.GetCookies(TestServer.Address)["ss-id"]);
+        }
+
+        [Fact]
+        public void LostSessionSignsInAgainAndRetriesOnce()
+        {
+            NewClient().GetExchangeRates(new RequestExchangeRates());
+            var other = TestServer.StartNew(TestServer.Key, TestServer.Secret);
+            try
+            {
+                // The first server's cookie is sent to the second, which answers 401 once.
+                var rates = new AlnevioClient(TestServer.AddressOf(other), TestServer.Key, TestServer.Secret).GetExchangeRates(new RequestExchangeRates());
+                Assert.Equal(5, rates.Count);
+                Assert.Equal(1, other.Rejected);
+                Assert.Equal(1, other.SignIns);
+            }
+            finally
+            {
+                other.Stop();
+                MemoryCache.Default.Remove("CookieContainer");
+            }
+        }
+
+        [Fact]
+        public void SecondUnauthorizedAndWrongKeyFail()
+        {
+            NewClient().GetExchangeRates(new RequestExchangeRates());
+            var other = TestServer.StartNew("other-key", TestServer.Secret);
+            try
+            {
+                var client = new AlnevioClient(TestServer.AddressOf(other), TestServer.Key, TestServer.Secret);
+                // Stale cookie 401, then the sign-in 401: no further retry.
+                Assert.Throws<WebException>(() => client.GetExchangeRates(new RequestExchangeRates()));
+                Assert.Equal(2, other.Rejected);
+                MemoryCache.Default.Remove("CookieContainer");
+                Assert.Throws<WebException>(() => client.GetExchangeRates(new RequestExchangeRates()));
+                Assert.Equal(4, other.Rejected);
+                Assert.Equal(0, other.SignIns);
+            }
+            finally
+            {
+                other.Stop();
+                MemoryCache.Default.Remove("CookieContainer");
+            }
+        }
+
+        [Fact]
+        public void FindsManufacturerComponents()
+        {
+            var client = NewClient();
+            var plain = client.GetManufacturerComponentsByDescriptiveSearch(new RequestManufacturerComponentsByDescriptiveSearch { Description = "keltro 0603", Limit = 20 });
+            Assert.Equal(new[] { "KC0603X7R104" }, plain.Select(c => c.ManufacturerPartNumber));
+
+            var ex = client.GetManufacturerComponentsByDescriptiveSearchForMelnotroEx(new RequestManufacturerComponentsForMelnotroEx { Description = "0603", Start = 1, Limit = 1, Include = new List<string> { "techs" } });
+            Assert.Equal(3, ex.Total);
+            var second = Assert.Single(ex.ManufacturerComponents);
+            Assert.Equal("OR0603-100K", second.ManufacturerPartNumber);
+            Assert.Equal(4, second.TechnicalDetails.Count);
+            Assert.Null(second.DatasheetURLs);
+
+            Assert.Equal(2, client.GetManufacturerComponentsByPartNumber(new RequestManufacturerComponentsByPartNumber { ManufacturerPartNumber = "or0603-10", Limit = 5 }).Count);
+            Assert.Empty(client.GetManufacturerComponentsByPartNumber(new RequestManufacturerComponentsByPartNumber { ManufacturerPartNumber = "OR0603-10K", ManufacturerName = "Keltro", ExactMatch = true, Limit = 5 }));
+            var many = client.GetMultipleManufacturerComponentsByPartNumber(new RequestMultipleManufacturerComponentsByPartNumber
+            {
+                ExactMatch = true,
+                Limit = 5,
+                QueryItems = new List<ManufacturerComponentByPartNumberQueryItem>
+                {
+                    new ManufacturerComponentByPartNumberQueryItem { ManufacturerPartNumber = "OR0603-10K" },
+                    new ManufacturerComponentByPartNumberQueryItem { ManufacturerPartNumber = "MX358D", ManufacturerName = "mivex" },
+                    new ManufacturerComponentByPartNumberQueryItem { ManufacturerPartNumber = "OR0603" }
+                }
+            });
+            Assert.Equal(new long[] { 1001, 1006 }, many.Take(2).Select(l => Assert.Single(l).ManufacturerComponentId));
+            Assert.Empty(many[2]);
+
+            Assert.Equal("SM32F103C8", client.GetManufacturerComponentById(new RequestManufacturerComponentById { ManufacturerComponentId = 1005 }).ManufacturerPartNumber);
+            var byIds = client.GetManufacturerComponentsByIdForMelnotroRequest(new RequestComponentsByIdForMelnotro { ManufacturerComponentIds = new List<long> { 1006, 1003 } });
+            Assert.Equal(new[] { "MX358D", "KC0603X7R104" }, byIds.Select(c => c.ManufacturerPartNumber));
+            var alternatives = client.GetAlternativeManufacturerComponentsById(new RequestAlternativeManufacturerComponentsById { ManufacturerComponentId = 1003, Limit = 20 });
+            Assert.Equal(1004, Assert.Single(alternatives).ManufacturerComponentId);
+        }
+
+        [Fact]
+        public void FindsSupplierComponents()
+        {
+            var client = NewClient();
+            Assert.Equal("RSComponents", client.GetSupplierComponentById(new RequestSupplierComponentById { SupplierComponentId = 5008 }).SupplierName);
+            Assert.Equal(4, client.GetSupplierComponentsByManufacturerComponentId(new RequestSupplierComponentsByManufacturerComponentId { ManufacturerComponentId = 1005 }).Count);
+
+            var request = new RequestSupplierComponentsForMelnotro { ManufacturerComponentIds = new List<long> { 1001, 1005 }, SupplierIds = new List<int> { 1, 2, 20 } };
+            Assert.Equal(new long[] { 5001, 5003, 5011, 5014 }, client.GetSupplierComponentsByManufacturerComponentIdsForMelnotro(request).Select(s => s.SupplierComponentId));
+            request.InStock = true;
+            Assert.Equal(new long[] { 5001, 5011, 5014 }, client.GetSupplierComponentsByManufacturerComponentIdsForMelnotro(request).Select(s => s.SupplierComponentId));
+
+            Assert.Equal(1004, Assert.Single(client.GetSupplierComponentsByPartNumber(new RequestSupplierComponentsByPartNumber { SupplierPartNumber = "F-1833817" })).ManufacturerComponentId);
+            var pairs = client.GetSupplierComponentsByPartNumberForMelnotroRequest(new RequestSupplierComponentsByPartNumberForMelnotro { SupplierPartNumber = "d-", SupplierName = "digikey", Limit = 10, Include = new List<string> { "prices" } });
+            Assert.Equal(new[] { "OR0603-10K", "OR0603-100K", "SM32F103C8" }, pairs.Select(p => p.ManufactureComponent.ManufacturerPartNumber));
+            Assert.All(pairs, p => Assert.NotEmpty(p.SupplierComponent.PriceBreaks));
+            Assert.All(pairs, p => Assert.Empty(p.SupplierComponent.StockItems));
+            Assert.Single(client.GetSupplierComponentsByPartNumberForMelnotroRequest(new RequestSupplierComponentsByPartNumberForMelnotro { SupplierPartNumber = "M-MX358D", Limit = 10, ExactMatch = true }));
+        }
+
+        [Fact]
+        public void GivesPricingAndStock()
+        {
+            var client = NewClient();
+            var price = Assert.Single(client.GetPricingForSupplierComponentById(new RequestPricingForSupplierComponentById { SupplierComponentId = 5011 }));
+            Assert.Equal(3.25m, price.PriceBreaks.Single(b => b.MinQuantity == 100).UnitPrice);
+            var prices = client.GetPricingForMultipleSupplierComponentsById(new RequestPricingForMultipleSupplierComponentsById { SupplierComponentIds = new List<long> { 5002, 5009 } });
+            Assert.Equal(new[] { "EUR", "USD" }, prices[0].PriceBreaks.Select(b => b.CurrencyName).Distinct().OrderBy(c => c));
+            Assert.Equal("GBP", prices[1].PriceBreaks.Select(b => b.CurrencyName).Distinct().Single());
+
+            Assert.Equal(25000, client.GetStockForSupplierComponentById(new RequestStockForSupplierComponentById { SupplierComponentId = 5006 }).Single().StockItems.Sum(i => i.Quantity));
+            var stocks = client.GetStockForMultipleSupplierComponentsById(new RequestStockForMultipleSupplierComponentsById { SupplierComponentIds = new List<long> { 5003, 5012 } });
+            Assert.Equal(new[] { 0, 1200 }, stocks.Select(s => s.StockItems.Sum(i => i.Quantity)));
+        }
+
+        [Fact]
+        public void GivesExchangeRatesSuggestionsAndSuppliers()
+        {
+            var client = NewClient();
+            Assert.Equal(0.92m, client.GetExchangeRates(new RequestExchangeRates()).Single(r => r.Acronym == "EUR").ExchangeRate);
+
+            var suggestions = client.GetPartNumberSuggestion(new RequestPartNumberSuggestion { PartNumber = "or06", Limit = 10 });
+            Assert.Equal(new[] { "OR0603-100K", "OR0603-10K" }, suggestions.Select(s => s.ManufacturerPartNumber));
+            Assert.Single(client.GetPartNumberSuggestion(new RequestPartNumberSuggestion { PartNumber = "or06", Limit = 1 }));
+
+            var all = client.GetAllSuppliers(new RequestSuppliers());
+            Assert.Equal(11, all.Count);
+            Assert.Equal("Future Electronics", all.Single(s => s.SupId == 13).SupName);
+            Assert.Equal(new[] { "Digikey", "Farnell", "Mouser" }, client.GetAllSuppliers(new RequestSuppliers { IsPreferred = true }).Select(s => s.SupName));
+        }
+
+        [Fact]
+        public void SubscriptionIsUnpaidAndRenewalIsAccepted()
+        {
+            var client = NewClient();
+            client.PaymentRenewalStatusRequest(new PaymentRenewalStatusRequest { AccountId = "A-1", Amount = 10m, Currency = "USD" });
+            Assert.False(client.GetSubscriptionStatus(new RequestSubscriptionStatus()).IsPaid);
+        }
+
+        [Fact]
+        public void SetAndClearIdMapping()
+        {
+            var client = NewClient();
+            var ids = new RequestComponentsByIdForMelnotro { ManufacturerComponentIds = new List<long> { 1004 } };
+            client.SetMelnotroIdToAlnevioId(new RequestSetMelnotroIdToAlnevioId { MelnotroId = "MEL-42", AlnevioId = 1004 });
+            Assert.Equal(new[] { "MEL-42" }, client.GetManufacturerComponentsByIdForMelnotroRequest(ids).Single().MelnotroIds);
+            client.ClearMelnotroIdToAlnevioId(new RequestClearMelnotroIdToAlnevioId { MelnotroId = "MEL-42", AlnevioId = 1004 });
+            Assert.Empty(client.GetManufacturerComponentsByIdForMelnotroRequest(ids).Single().MelnotroIds);
+        }
+
+        [Fact]
+        public void PostsJsonToNamedEndpoint()
+        {
+            var json = NewClient().ExecuteJsonRequestToAlnevio(RouteOf<RequestPartNumberSuggestion>().TrimStart('/'), "{\"PartNumber\":\"KC\",\"Limit\":5}");
+            var suggestions = JsonConvert.DeserializeObject<List<PartNumberSuggestion>>(json);
+            Assert.Equal(new[] { "KC0603X7R104", "KC1206X5R106" }, suggestions.Select(s => s.ManufacturerPartNumber));
+        }
+
+        [Fact]
+        public void LogsRequestsButNotSignInDetails()
+        {
+            MemoryCache.Default.Remove("CookieContainer");
+            var log = new Log();
+            NewClient(log).GetExchangeRates(new RequestExchangeRates());
+            Assert.Equal(2, log.Entries.Count);
+            Assert.EndsWith("/auth/apikey", log.Entries[0].EndPoint);
+            Assert.Equal("", log.Entries[0].Request);
+            Assert.Equal("", log.Entries[0].Response);
+            Assert.Equal(TestServer.Address + RouteOf<RequestExchangeRates>(), log.Entries[1].EndPoint);
+            Assert.Equal("{}", log.Entries[1].Request);
+            Assert.Contains("\"EUR\"", log.Entries[1].Response);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using AlnevioStub;
+
+// The client's session cookie is cached process-wide, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// The Alnevio stand-in, started once per test run on a free loopback port with the shipped data;
+    /// ALNEVIO_URL, ALNEVIO_API_KEY and ALNEVIO_API_SECRET point to it.
+    /// </summary>
+    public static class TestServer
+    {
+        public const string Key = "test-key";
+        public const string Secret = "test-secret";
+        private static readonly Lazy<AlnevioServer> instance = new Lazy<AlnevioServer>(() =>
+        {
+            var server = StartNew(Key, Secret);
+            Environment.SetEnvironmentVariable("ALNEVIO_URL", AddressOf(server).ToString());
+            Environment.SetEnvironmentVariable("ALNEVIO_API_KEY", Key);
+            Environment.SetEnvironmentVariable("ALNEVIO_API_SECRET", Secret);
+            return server;
+        });
+
+        public static AlnevioServer Instance
+        {
+            get { return instance.Value; }
+        }
+
+        public static Uri Address
+        {
+            get { return AddressOf(Instance); }
+        }
+
+        public static Uri AddressOf(AlnevioServer server)
+        {
+            return new Uri(string.Format("http://127.0.0.1:{0}/api", server.Port));
+        }
+
+        /// <summary>
+        /// A further started server with its own key and secret; the caller stops it.
+        /// </summary>
+        public static AlnevioServer StartNew(string key, string secret)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var server = new AlnevioServer(port, key, secret, AlnevioServer.DefaultDataFile);
+            server.Start();
+            return server;
+        }
+    }
+}
