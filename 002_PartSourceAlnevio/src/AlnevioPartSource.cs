@@ -41,7 +41,15 @@ namespace PartSource.Alnevio
         /// One client is shared by every instance that uses the two-argument constructor, and it is
         /// only created on first use.
         /// </summary>
-        private static readonly Lazy<IAlnevioClient> AlnevioClientFactory = new Lazy<IAlnevioClient>(() => new AlnevioClient(new Uri("https://api.alnevio.com/api"), "YOUR_APP_ID", "YOUR_APP_KEY"));
+        private static readonly Lazy<IAlnevioClient> AlnevioClientFactory = new Lazy<IAlnevioClient>(() => new AlnevioClient(new Uri(Setting("ALNEVIO_URL", "https://api.alnevio.com/api")), Setting("ALNEVIO_API_KEY", "YOUR_APP_ID"), Setting("ALNEVIO_API_SECRET", "YOUR_APP_KEY")));
+
+        /// <summary>
+        /// The service address, API key and secret come from these environment variables when set.
+        /// </summary>
+        private static string Setting(string name, string defaultValue)
+        {
+            return Environment.GetEnvironmentVariable(name) ?? defaultValue;
+        }
 
         #endregion
 
@@ -132,7 +140,7 @@ namespace PartSource.Alnevio
 
                 // The flag is on only when the InStockParts bit is set in the filter, whatever
                 // other bits are set with it.
-                var showInStockOnly = (request.Filter & FilterKind.InStockParts) == FilterKind.InStockParts;
+                var showInStockOnly = (request.Filter & PartItemFilter.InStock) == PartItemFilter.InStock;
                 var alnevioSupplierManager = new AlnevioSupplierManager(this.preference.Value, this.alnevioClient);
                 var partItems =
                     alnevioSupplierManager.BuildModelRelationships(
