@@ -16,18 +16,37 @@ namespace Tests
     {
         public const string Key = "test-key";
         public const string Secret = "test-secret";
-        private static readonly Lazy<AlnevioServer> instance = new Lazy<AlnevioServer>(() =>
-        {
-            var server = StartNew(Key, Secret);
-            Environment.SetEnvironmentVariable("ALNEVIO_URL", AddressOf(server).ToString());
-            Environment.SetEnvironmentVariable("ALNEVIO_API_KEY", Key);
-            Environment.SetEnvironmentVariable("ALNEVIO_API_SECRET", Secret);
-            return server;
-        });
+        private static readonly object sync = new object();
+        private static AlnevioServer instance;
 
         public static AlnevioServer Instance
         {
-            get { return instance.Value; }
+            get
+            {
+                lock (sync)
+                {
+                    if (instance == null)
+                    {
+                        instance = StartNew(Key, Secret);
+                        Environment.SetEnvironmentVariable("ALNEVIO_URL", AddressOf(instance).ToString());
+                        Environment.SetEnvironmentVariable("ALNEVIO_API_KEY", Key);
+                        Environment.SetEnvironmentVariable("ALNEVIO_API_SECRET", Secret);
+                    }
+                    return instance;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Starts the shared server again on its port after a test stopped it; its sessions are gone.
+        /// </summary>
+        public static void Restart()
+        {
+            lock (sync)
+            {
+                instance = new AlnevioServer(instance.Port, Key, Secret, AlnevioServer.DefaultDataFile);
+                instance.Start();
+            }
         }
 
         public static Uri Address

@@ -45,6 +45,7 @@ namespace TelviDex
             // Parameters keep their source order and duplicates, since they are appended as
             // name/value pairs rather than keyed.
             if (partItem.ParameterItems != null) parameters.AddRange(partItem.ParameterItems.Select(p => new KeyValuePair<string, string>(p.Name, p.Value)));
+            if (supplierItem.SupplierUrl != null) parameters.Add(new KeyValuePair<string, string>("Alnevio Url", supplierItem.SupplierUrl));
             if (supplierItem.PriceItems != null)
             {
                 // Currency is taken only when price breaks exist, so a supplier with no price list
