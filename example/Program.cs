@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using DXP;
 using SCH;
 using SDKSupplier;
@@ -19,7 +20,8 @@ namespace Example
   spn SUPPLIER/SKU
   suggest PREFIX
   url SUPPLIER/SKU
-  suppliers";
+  suppliers
+  options";
 
         public static int Main(string[] args)
         {
@@ -34,7 +36,7 @@ namespace Example
                 }
                 words.RemoveRange(nativeAt, 2);
             }
-            if (words.Count == 0 || (words.Count < 2 && words[0] != "suppliers"))
+            if (words.Count == 0 || (words.Count < 2 && words[0] != "suppliers" && words[0] != "options"))
             {
                 Console.WriteLine(Usage);
                 return 2;
@@ -75,6 +77,9 @@ namespace Example
                     {
                         Console.WriteLine(names.GetItem(i));
                     }
+                    return 0;
+                case "options":
+                    Application.Run(new OptionsDialog(supplier.GetOptionsPage()));
                     return 0;
                 default:
                     Console.WriteLine(Usage);
