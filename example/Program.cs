@@ -44,6 +44,8 @@ namespace Example
 
             var client = new Client(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "options.ini"));
             var supplier = (Supplier)new SupplierEntry().CreateSupplier(client);
+            // The host hands a new supplier its options state, enterprise options included.
+            supplier.SetState_Options(string.Empty);
             ((ISupplierAggregator)supplier).SetActiveNativeSuppliers(natives);
             var handler = supplier.GetSearchHandler();
 

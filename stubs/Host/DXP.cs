@@ -62,7 +62,27 @@ namespace DXP
 
         public IClientAPI GetClientAPI()
         {
-            return null;
+            return new ClientAPI(options);
+        }
+    }
+
+    /// <summary>
+    /// The host's client API: an earlier version's settings are kept in the options store under
+    /// the section root "PreviousVersions\index".
+    /// </summary>
+    public class ClientAPI : IClientAPI
+    {
+        private readonly OptionsFile options;
+
+        public ClientAPI(OptionsFile options)
+        {
+            this.options = options;
+        }
+
+        public string GetPrevSettings_SpecialKey_SoftwareMelnotroAppDXP(int previousVersionIndex)
+        {
+            var root = "PreviousVersions\\" + previousVersionIndex;
+            return options.HasSectionsUnder(root) ? root : string.Empty;
         }
     }
 
@@ -134,6 +154,11 @@ namespace DXP
             }
             sections[section][name] = value;
             File.WriteAllLines(path, sections.SelectMany(s => new[] { "[" + s.Key + "]" }.Concat(s.Value.Select(v => v.Key + "=" + v.Value))));
+        }
+
+        public bool HasSectionsUnder(string root)
+        {
+            return Load().Keys.Any(section => section.StartsWith(root + "\\"));
         }
 
         private Dictionary<string, Dictionary<string, string>> Load()

@@ -31,7 +31,7 @@ namespace TelviDex
             }
             // Appends the registry subkey where the earlier version kept these settings before
             // loading from it.
-            previousSettings += "\\Preferences\\IntegratedLibrary\\Alnevio";
+            previousSettings += "\\Preferences\\IntegratedLibrary";
             supplierPreferences.Load(previousSettings);
         }
     }

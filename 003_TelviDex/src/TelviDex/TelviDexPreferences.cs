@@ -46,7 +46,7 @@ namespace TelviDex
         {
             lock (LockObj)
             {
-                Preference = LoadPreferenceFromJson(data);
+                Preference = LoadPreferenceFromJson(GetPropertyFromIni(data, null, SettingsName, string.Empty));
             }
         }
 
