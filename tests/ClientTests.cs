@@ -13,16 +13,6 @@ namespace Tests.Client
 {
     public class ClientTests
     {
-        private class Log : IRequestLog
-        {
-            public readonly List<RequestInfo> Entries = new List<RequestInfo>();
-
-            public void LogRequest(RequestInfo requestInfo)
-            {
-                Entries.Add(requestInfo);
-            }
-        }
-
         private static AlnevioClient NewClient(IRequestLog log = null)
         {
             return new AlnevioClient(TestServer.Address, TestServer.Key, TestServer.Secret, log);
@@ -208,7 +198,7 @@ namespace Tests.Client
         public void LogsRequestsButNotSignInDetails()
         {
             MemoryCache.Default.Remove("CookieContainer");
-            var log = new Log();
+            var log = new RequestLog();
             NewClient(log).GetExchangeRates(new RequestExchangeRates());
             Assert.Equal(2, log.Entries.Count);
             Assert.EndsWith("/auth/apikey", log.Entries[0].EndPoint);

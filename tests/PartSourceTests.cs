@@ -31,16 +31,6 @@ namespace Tests.PartSource
     {
         private static readonly List<string> AllOptions = new List<string> { "IncludeManufactureDocuments", "IncludeManufactureParameters", "IncludeSupplierParts", "IncludeSupplierPrices", "IncludeSupplierStocks" };
 
-        private class Log : IRequestLog
-        {
-            public readonly List<RequestInfo> Entries = new List<RequestInfo>();
-
-            public void LogRequest(RequestInfo requestInfo)
-            {
-                Entries.Add(requestInfo);
-            }
-        }
-
         private static AlnevioPartSource NewSource(AlnevioPreference preference, IRequestLog log = null, Uri address = null)
         {
             var repository = new MemoryRepository { Settings = JsonConvert.SerializeObject(preference) };
@@ -58,7 +48,7 @@ namespace Tests.PartSource
         [Fact]
         public void KeywordSearchPagesAndSendsTheInStockFilter()
         {
-            var log = new Log();
+            var log = new RequestLog();
             var source = NewSource(AlnevioPreference.GetDefaultPreference(), log);
             var page = source.SearchByKeyWord(new PartSearchRequest { SearchValue = "resistor", PageSize = 1, Offset = 1, Options = AllOptions }).Single();
             Assert.True(page.IsSuccess);
@@ -76,7 +66,7 @@ namespace Tests.PartSource
         [Fact]
         public void KeywordSearchWithoutSuppliersOrServiceGivesNoParts()
         {
-            var log = new Log();
+            var log = new RequestLog();
             var none = NewSource(new AlnevioPreference(), log).SearchByKeyWord(new PartSearchRequest { SearchValue = "resistor", PageSize = 10, Offset = 4, Options = AllOptions }).Single();
             Assert.True(none.IsSuccess);
             Assert.Empty(none.PartItems);
@@ -91,7 +81,7 @@ namespace Tests.PartSource
         [Fact]
         public void SupplierPartSearchAsksOnlyForTheIncludedData()
         {
-            var log = new Log();
+            var log = new RequestLog();
             var source = NewSource(AlnevioPreference.GetDefaultPreference(), log);
             var found = source.SearchBySupplierPartNumber(new SupplierSearchRequest { SearchValue = "M-81-KC0603X7R104", SupplierName = "Mouser", Options = AllOptions }).Single();
             var offer = found.PartItems.Single().SupplierItems.Single();

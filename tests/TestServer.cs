@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using AlnevioStub;
+using Melnotro.Alnevio;
 
 // The client's session cookie is cached process-wide, so tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -71,6 +73,16 @@ namespace Tests
             var server = new AlnevioServer(port, key, secret, AlnevioServer.DefaultDataFile);
             server.Start();
             return server;
+        }
+    }
+
+    public class RequestLog : IRequestLog
+    {
+        public readonly List<RequestInfo> Entries = new List<RequestInfo>();
+
+        public void LogRequest(RequestInfo requestInfo)
+        {
+            Entries.Add(requestInfo);
         }
     }
 }
