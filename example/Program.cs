@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using DXP;
 using SCH;
 using SDKSupplier;
@@ -81,7 +80,7 @@ namespace Example
                     }
                     return 0;
                 case "options":
-                    Application.Run(new OptionsDialog(supplier.GetOptionsPage()));
+                    new OptionsDialog(supplier.GetOptionsPage()).ShowDialog();
                     return 0;
                 default:
                     Console.WriteLine(Usage);

@@ -26,7 +26,14 @@ namespace DXP
             ClientSize = new Size(page.ClientSize.Width, page.ClientSize.Height + buttons.Height);
             AcceptButton = OkButton;
             CancelButton = CancelChangesButton;
-            OkButton.Click += (sender, e) => page.GetStateControls();
+            // The page's state is taken only when the page says it changed.
+            OkButton.Click += (sender, e) =>
+            {
+                if (page.GetModified())
+                {
+                    page.GetStateControls();
+                }
+            };
             // The page's stored state is reset, then shown again.
             DefaultsButton.Click += (sender, e) =>
             {
