@@ -41,15 +41,7 @@ namespace PartSource.Alnevio
         /// One client is shared by every instance that uses the two-argument constructor, and it is
         /// only created on first use.
         /// </summary>
-        private static readonly Lazy<IAlnevioClient> AlnevioClientFactory = new Lazy<IAlnevioClient>(() => new AlnevioClient(new Uri(Setting("ALNEVIO_URL", "https://api.alnevio.com/api")), Setting("ALNEVIO_API_KEY", "YOUR_APP_ID"), Setting("ALNEVIO_API_SECRET", "YOUR_APP_KEY")));
-
-        /// <summary>
-        /// The service address, API key and secret come from these environment variables when set.
-        /// </summary>
-        private static string Setting(string name, string defaultValue)
-        {
-            return Environment.GetEnvironmentVariable(name) ?? defaultValue;
-        }
+        private static readonly Lazy<IAlnevioClient> AlnevioClientFactory = new Lazy<IAlnevioClient>(() => new AlnevioClient(new Uri(Environment.GetEnvironmentVariable("ALNEVIO_URL") ?? "https://api.alnevio.com/api"), Environment.GetEnvironmentVariable("ALNEVIO_API_KEY") ?? "YOUR_APP_ID", Environment.GetEnvironmentVariable("ALNEVIO_API_SECRET") ?? "YOUR_APP_KEY"));
 
         #endregion
 
@@ -138,7 +130,7 @@ namespace PartSource.Alnevio
             {
                 var restResponse = this.alnevioClient.GetManufacturerComponentsByDescriptiveSearchForMelnotroEx(requestData);
 
-                // The flag is on only when the InStockParts bit is set in the filter, whatever
+                // The flag is on only when the InStock bit is set in the filter, whatever
                 // other bits are set with it.
                 var showInStockOnly = (request.Filter & PartItemFilter.InStock) == PartItemFilter.InStock;
                 var alnevioSupplierManager = new AlnevioSupplierManager(this.preference.Value, this.alnevioClient);

@@ -29,8 +29,8 @@ namespace TelviDex
             {
                 return;
             }
-            // Appends the registry subkey where the earlier version kept these settings before
-            // loading from it.
+            // Appends the earlier version's preferences subkey; Load adds the supplier's own key to
+            // the path before loading from it.
             previousSettings += "\\Preferences\\IntegratedLibrary";
             supplierPreferences.Load(previousSettings);
         }
