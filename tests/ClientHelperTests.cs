@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -32,28 +33,32 @@ namespace Tests
         public void FindCredTriesAuthorityThenHost()
         {
             var proxy = new WebProxy("http://proxy.melnotro.test:3128");
-            var store = Credential.StorePath;
-            Directory.CreateDirectory(Path.GetDirectoryName(store));
-            var saved = File.Exists(store) ? File.ReadAllLines(store) : new string[0];
+            // The store lives under a temporary per-user config folder, not the real one.
+            var config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            var home = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
             try
             {
-                File.WriteAllLines(store, saved.Concat(new[] { "proxy.melnotro.test\thostUser\thostPass" }));
+                var store = Credential.StorePath;
+                Directory.CreateDirectory(Path.GetDirectoryName(store));
+                File.WriteAllLines(store, new[] { "proxy.melnotro.test\thostUser\thostPass" });
                 string user, password;
                 Assert.True(WebClientExt.FindCred(proxy, "http://parts.melnotro.test/api", out user, out password));
                 Assert.Equal("hostUser", user);
 
-                File.WriteAllLines(store, saved.Concat(new[] { "proxy.melnotro.test\thostUser\thostPass", "proxy.melnotro.test:3128\tportUser\tportPass" }));
+                File.WriteAllLines(store, new[] { "proxy.melnotro.test\thostUser\thostPass", "proxy.melnotro.test:3128\tportUser\tportPass" });
                 Assert.True(WebClientExt.FindCred(proxy, "http://parts.melnotro.test/api", out user, out password));
                 Assert.Equal("portUser", user);
                 Assert.Equal("portPass", password);
 
-                File.WriteAllLines(store, saved);
+                File.WriteAllLines(store, new string[0]);
                 Assert.False(WebClientExt.FindCred(proxy, "http://parts.melnotro.test/api", out user, out password));
                 Assert.Null(user);
             }
             finally
             {
-                File.WriteAllLines(store, saved);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                Directory.Delete(home, true);
             }
         }
     }

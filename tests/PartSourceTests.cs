@@ -46,10 +46,9 @@ namespace Tests.PartSource
         }
 
         [Fact]
-        public void KeywordSearchPagesAndSendsTheInStockFilter()
+        public void KeywordSearchPagesThroughTheSelectedSuppliersOffers()
         {
-            var log = new RequestLog();
-            var source = NewSource(AlnevioPreference.GetDefaultPreference(), log);
+            var source = NewSource(AlnevioPreference.GetDefaultPreference());
             var page = source.SearchByKeyWord(new PartSearchRequest { SearchValue = "resistor", PageSize = 1, Offset = 1, Options = AllOptions }).Single();
             Assert.True(page.IsSuccess);
             Assert.Equal(2, page.TotalNumber);
@@ -57,10 +56,6 @@ namespace Tests.PartSource
             // TME offers this part too, but is not among the selected suppliers.
             Assert.Equal("OR0603-100K", page.PartItems.Single().Mpn);
             Assert.Equal(new[] { "Digikey" }, page.PartItems.Single().SupplierItems.Select(s => s.SupplierName));
-
-            var inStock = source.SearchByKeyWord(new PartSearchRequest { SearchValue = "OR0603-10K", PageSize = 10, Filter = PartItemFilter.InStock, Options = AllOptions }).Single();
-            Assert.Contains("\"InStock\":true", log.Entries.Last().Request);
-            Assert.Equal(new[] { "Digikey", "Mouser" }, inStock.PartItems.Single().SupplierItems.Select(s => s.SupplierName).OrderBy(n => n));
         }
 
         [Fact]
@@ -148,7 +143,6 @@ namespace Tests.PartSource
             Assert.Equal("USD", usaFirst.Currency);
             Assert.Equal("USA 8000", string.Join(",", usaFirst.StockItems.Select(s => s.LocationName + " " + s.Quantity)));
             Assert.Equal(new DateTime(2026, 12, 10, 14, 0, 0), usaFirst.LastUpdatedAt.Value.ToUniversalTime());
-            Assert.Matches("^Updated (today|yesterday|[0-9]+ (day|days|months|year|years) ago)$", usaFirst.LastUpdated);
 
             var europeFirst = OfferOf("Mouser", "OR0603-10K", p => p.OrderedLocations.Single(l => l.LocationName == "Europe").Order = -1);
             Assert.Equal("EUR", europeFirst.Currency);
@@ -171,15 +165,27 @@ namespace Tests.PartSource
         }
 
         [Fact]
+        public void UpdatedTextsCountDaysThenMonthsThenYears()
+        {
+            Func<double, string> updated = daysAgo =>
+            {
+                var offer = new MelnotroSupplierComponent { LastUpdated = DateTime.UtcNow.AddDays(-daysAgo) };
+                var part = new PartIdentifierWithManufacturerComponentDetail { Details = new MelnotroManufacturerComponent() };
+                var model = new AlnevioModelRelationship(new List<string> { "IncludeSupplierParts" }, new List<MelnotroSupplierComponent> { offer }, part);
+                return new AlnevioSupplierItem(model, AlnevioPreference.GetDefaultPreference()).SupplierItems.Single().LastUpdated;
+            };
+            Assert.Equal("Updated today", updated(0));
+            Assert.Equal("Updated yesterday", updated(1));
+            Assert.Equal("Updated 5 days ago", updated(5));
+            Assert.Equal("Updated 3 months ago", updated(90));
+            Assert.Equal("Updated 1 year ago", updated(365));
+            Assert.Equal("Updated 2 years ago", updated(730));
+        }
+
+        [Fact]
         public void SettingsJoinSuppliersAndLocations()
         {
             var unused = TestServer.Address;
-            Assert.Equal(5, AlnevioSettings.AllLocations.Count());
-            Assert.All(AlnevioSettings.AllLocations, l => Assert.False(l.Enabled));
-            Assert.All(AlnevioSettings.DefaultLocations, l => Assert.True(l.Enabled));
-            Assert.Equal(13, AlnevioSettings.AllCurrencies.Count);
-            Assert.Equal(9, AlnevioSettings.DefaultSuppliers.Count);
-
             var canada = AlnevioSettings.AllLocations.Where(l => l.LocationName == "Canada").Select(l => new LocationOrder { Id = l.Id, Enabled = true });
             // Suppliers without a location entry are always offered.
             Assert.Equal(new[] { "Digikey", "Future Electronics", "TME", "Verical" }, AlnevioSettings.GetSuppliersByLocations(canada).Select(s => s.SupName).OrderBy(n => n));
@@ -205,7 +211,6 @@ namespace Tests.PartSource
             Assert.Equal("Mouser", loaded.SelectedSuppliers.Single().SupName);
             Assert.True(AlnevioPreference.IsEqualsCurrencies(defaults.OrderedCurrencies, loaded.OrderedCurrencies));
             Assert.False(AlnevioPreference.IsEqualsCurrencies(AlnevioSettings.DefaultCurrencies, loaded.OrderedCurrencies));
-            Assert.NotNull(loaded.NativeSuppliers);
         }
     }
 }

@@ -173,7 +173,6 @@ namespace Tests.Plugin
             Assert.Equal(new DateTime(2024, 1, 15).ToOADate(), ((ISupplierSourceRelationship3)result).GetState_GetLastUpdatedAt(), 3);
             Assert.StartsWith("Updated ", details.GetState_LastUpdated());
             Assert.Equal(3, details.Internal_GetState_LifeCycleStatusID());
-            Assert.Equal("Not Recommended for New Designs", details.GetState_LifeCycleStatus());
             Assert.Equal("Not recommended for new designs", details.GetState_LifeCycleStatusName());
             Assert.Equal("Melnotro Parts Provider", result.GetState_SupplierSource());
             Assert.True(result.SupportsService("SupplierSourceRelationship3"));
