@@ -18,6 +18,17 @@ namespace Tests.Client
             return new AlnevioClient(TestServer.Address, TestServer.Key, TestServer.Secret, log);
         }
 
+        /// <summary>
+        /// Drops every cached session, whatever client signed in.
+        /// </summary>
+        private static void ForgetSessions()
+        {
+            foreach (var entry in MemoryCache.Default.ToList())
+            {
+                MemoryCache.Default.Remove(entry.Key);
+            }
+        }
+
         private static string RouteOf<T>()
         {
             return typeof(T).GetCustomAttribute<RouteAttribute>().Path;
@@ -26,48 +37,43 @@ namespace Tests.Client
         [Fact]
         public void SignsInOnceAndReusesTheSessionCookie()
         {
-            MemoryCache.Default.Remove("CookieContainer");
+            ForgetSessions();
             var server = TestServer.Instance;
             var signIns = server.SignIns;
             NewClient().GetExchangeRates(new RequestExchangeRates());
             NewClient().GetSubscriptionStatus(new RequestSubscriptionStatus());
             Assert.Equal(signIns + 1, server.SignIns);
-            var cookies = (CookieContainer)MemoryCache.Default.Get("CookieContainer");
+            var cookies = MemoryCache.Default.Select(e => e.Value).OfType<CookieContainer>().Single();
             Assert.NotNull(cookies.GetCookies(TestServer.Address)["ss-id"]);
         }
 
         [Fact]
         public void LostSessionSignsInAgainAndRetriesOnce()
         {
-            NewClient().GetExchangeRates(new RequestExchangeRates());
-            var other = TestServer.StartNew(TestServer.Key, TestServer.Secret);
-            try
-            {
-                // The first server's cookie is sent to the second, which answers 401 once.
-                var rates = new AlnevioClient(TestServer.AddressOf(other), TestServer.Key, TestServer.Secret).GetExchangeRates(new RequestExchangeRates());
-                Assert.Equal(5, rates.Count);
-                Assert.Equal(1, other.Rejected);
-                Assert.Equal(1, other.SignIns);
-            }
-            finally
-            {
-                other.Stop();
-                MemoryCache.Default.Remove("CookieContainer");
-            }
+            var client = NewClient();
+            client.GetExchangeRates(new RequestExchangeRates());
+            TestServer.Instance.Stop();
+            TestServer.Restart();
+            // The restarted server has lost the session and answers the cached cookie with 401 once.
+            var rates = client.GetExchangeRates(new RequestExchangeRates());
+            Assert.Equal(5, rates.Count);
+            Assert.Equal(1, TestServer.Instance.Rejected);
+            Assert.Equal(1, TestServer.Instance.SignIns);
         }
 
         [Fact]
         public void SecondUnauthorizedAndWrongKeyFail()
         {
             NewClient().GetExchangeRates(new RequestExchangeRates());
+            // Another key on the same service gets no session from the client already signed in.
+            Assert.Throws<WebException>(() => new AlnevioClient(TestServer.Address, "other-key", TestServer.Secret).GetExchangeRates(new RequestExchangeRates()));
             var other = TestServer.StartNew("other-key", TestServer.Secret);
             try
             {
                 var client = new AlnevioClient(TestServer.AddressOf(other), TestServer.Key, TestServer.Secret);
-                // Stale cookie 401, then the sign-in 401: no further retry.
+                // The sign-in 401, then the retried sign-in 401: no further retry.
                 Assert.Throws<WebException>(() => client.GetExchangeRates(new RequestExchangeRates()));
                 Assert.Equal(2, other.Rejected);
-                MemoryCache.Default.Remove("CookieContainer");
                 Assert.Throws<WebException>(() => client.GetExchangeRates(new RequestExchangeRates()));
                 Assert.Equal(4, other.Rejected);
                 Assert.Equal(0, other.SignIns);
@@ -75,7 +81,6 @@ namespace Tests.Client
             finally
             {
                 other.Stop();
-                MemoryCache.Default.Remove("CookieContainer");
             }
         }
 
@@ -186,7 +191,7 @@ namespace Tests.Client
         [Fact]
         public void LogsRequestsButNotSignInDetails()
         {
-            MemoryCache.Default.Remove("CookieContainer");
+            ForgetSessions();
             var log = new RequestLog();
             NewClient(log).GetExchangeRates(new RequestExchangeRates());
             Assert.Equal(2, log.Entries.Count);

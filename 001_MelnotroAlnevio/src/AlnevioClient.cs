@@ -30,6 +30,7 @@ namespace Melnotro.Alnevio
 		private readonly string password;
 		private readonly MemoryCache cache;
 		private readonly IRequestLog logRequest;
+		private readonly string cacheKey;
 		public AlnevioClient(Uri address, string userName, string password) : this(address, userName, password, null)
 		{
 		}
@@ -43,6 +44,7 @@ namespace Melnotro.Alnevio
 			this.password = password;
 			this.cache = MemoryCache.Default;
 			this.logRequest = logRequest;
+			this.cacheKey = string.Join("|", "CookieContainer", address, userName, password);
 		}
 
 		public List<ManufacturerComponent> GetAlternativeManufacturerComponentsById(RequestAlternativeManufacturerComponentsById request)
@@ -225,21 +227,21 @@ namespace Melnotro.Alnevio
 		{
 			// The fast path reads without the lock; the second read inside the lock keeps
 			// concurrent callers from each signing in when the entry is missing.
-			var value = cache.Get("CookieContainer") as CookieContainer;
+			var value = cache.Get(cacheKey) as CookieContainer;
 			if(value == null)
 			{
 				lock(syncAuth)
 				{
-					value = cache.Get("CookieContainer") as CookieContainer;
+					value = cache.Get(cacheKey) as CookieContainer;
 					if(value == null)
 					{
 						// Auth runs while holding syncAuth, so other threads needing a session
 						// wait for this sign-in to finish or throw.
 						value = Auth();
-						// MemoryCache.Default is process-wide, so every client instance shares
-						// this one key whatever its address or credentials; the session is dropped
-						// after ten hours even if the server would still accept it.
-						cache.Add("CookieContainer", value, DateTime.Now.AddHours(10));
+						// MemoryCache.Default is process-wide, so client instances share a session
+						// only when their address and credentials are the same; the session is
+						// dropped after ten hours even if the server would still accept it.
+						cache.Add(cacheKey, value, DateTime.Now.AddHours(10));
 					}
 				}
 			}
@@ -345,7 +347,7 @@ namespace Melnotro.Alnevio
 					{
 						lock (syncAuth)
 						{
-							cache.Remove("CookieContainer");
+							cache.Remove(cacheKey);
 						}
 						// The retry is outside the lock, so the lambda must call
 						// GetAuthContainerFromCache itself to see the removal.
