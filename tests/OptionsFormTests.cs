@@ -172,6 +172,7 @@ namespace Tests.Plugin
             dialog.DefaultsButton.PerformClick();
             Assert.Equal(9, Names(suppliers, "SupplierName", true).Length);
             Assert.Equal(13, Names(List("listCurencies"), "CurrencyCode", true).Length);
+            dialog.OkButton.PerformClick();
             Assert.Equal(9, SubSuppliers((SCH.Supplier)new SupplierEntry().CreateSupplier(new DXP.Client(optionsPath))).Length);
 
             page.SetReadOnly(true);

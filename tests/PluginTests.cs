@@ -112,6 +112,8 @@ namespace Tests.Plugin
             }
             Assert.Equal(2, handler.Report.Errors.Count);
             Assert.Empty(handler.Report.Results);
+            Assert.Equal(1, handler.Report.EndedKeywordSearches);
+            Assert.Equal(1, handler.Report.Completed);
         }
 
         [Fact]

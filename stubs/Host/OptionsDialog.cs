@@ -34,12 +34,8 @@ namespace DXP
                     page.GetStateControls();
                 }
             };
-            // The page's stored state is reset, then shown again.
-            DefaultsButton.Click += (sender, e) =>
-            {
-                page.SetDefaultState();
-                page.SetStateControls();
-            };
+            // The page resets its stored state and shows it again itself.
+            DefaultsButton.Click += (sender, e) => page.SetDefaultState();
         }
 
         protected override void OnLoad(System.EventArgs e)

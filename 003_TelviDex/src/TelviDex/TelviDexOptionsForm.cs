@@ -148,15 +148,15 @@ namespace TelviDex
 
         protected override void SetDefaultStateImpl()
         {
-            // Defaults replace the three stored lists and are saved at once, before the controls
-            // are reloaded.
+            // Defaults replace the three stored lists, the controls are reloaded from them, and
+            // they are saved at once.
             var defaultPreferences = AlnevioPreference.GetDefaultPreference();
 
             supplierPreferences.Preference.OrderedLocations = defaultPreferences.OrderedLocations;
             supplierPreferences.Preference.OrderedCurrencies = defaultPreferences.OrderedCurrencies;
             supplierPreferences.Preference.SelectedSuppliers = defaultPreferences.SelectedSuppliers;
 
-            base.SetStateControlsImpl();
+            SetStateControlsImpl();
             supplierPreferences.Save();
         }
 

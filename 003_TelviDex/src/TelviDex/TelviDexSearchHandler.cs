@@ -85,6 +85,7 @@ namespace TelviDex
                     // compared case-insensitively.
                     foreach (var item in searchResult.PartItems)
                     {
+                        if (item.SupplierItems == null) continue;
                         var priceInfo = item.SupplierItems.FirstOrDefault(
                             info => string.Equals(info.SupplierName, supplierName, StringComparison.OrdinalIgnoreCase));
                         if (priceInfo != null)
@@ -175,7 +176,7 @@ namespace TelviDex
                 if (!searchResult.IsSuccess)
                 {
                     ReportSearchError(searchResult.ErrorMessage, argHandle);
-                    // Unlike the null-result path, this returns without reporting completion.
+                    ReportSearchCompleted(argHandle);
                     return null;
                 }
 
@@ -202,6 +203,7 @@ namespace TelviDex
             catch (Exception e)
             {
                 ReportSearchError(e.Message, argHandle);
+                ReportSearchCompleted(argHandle);
                 return null;
             }
         }
@@ -244,6 +246,7 @@ namespace TelviDex
                 if (!searchResult.IsSuccess)
                 {
                     ReportSearchError(searchResult.ErrorMessage, argHandle);
+                    ReportEndSearchByKeyWord(argHandle);
                     return null;
                 }
 
@@ -272,6 +275,7 @@ namespace TelviDex
             catch (Exception e)
             {
                 ReportSearchError(e.Message, argHandle);
+                ReportEndSearchByKeyWord(argHandle);
                 return null;
             }
         }
