@@ -56,6 +56,8 @@ namespace Tests.Plugin
             var offers = RunExample("keyword capacitor").Where(line => line.Contains(" at ")).ToList();
             Assert.Single(offers);
             Assert.Contains("at Mouser, SKU M-81-KC0603X7R104", offers[0]);
+            // An enterprise value that equals its type's default still wins over the caller's.
+            Assert.False(new TelviDex.TelviDexPreferences(new DXP.Client(optionsPath)).GetPropertyFromIni("[Alnevio]\nFlag=false\n", null, "Flag", true));
         }
 
         [Fact]

@@ -154,6 +154,7 @@ namespace SupplierPreferences
                         {
                             string data;
                             method(GetSupplierName(), out data);
+                            FreeLibrary(hmod);
                             return data;
                         }
                     }
@@ -215,7 +216,7 @@ namespace SupplierPreferences
             {
             }
 
-            if (!EqualityComparer<T>.Default.Equals(result, default(T)))
+            if (result != null)
             {
                 return result;
             }
