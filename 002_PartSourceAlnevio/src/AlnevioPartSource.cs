@@ -269,7 +269,7 @@ namespace PartSource.Alnevio
 
             // The results follow the order of the input. Identifiers with no match are left out
             // rather than reported as failures.
-            foreach (var identifier in listOfIdentifier)
+            foreach (var identifier in paramList)
             {
                 PartItemWithPartIdentifier findItem = null;
                 // A part id takes precedence. Mpn and manufacturer are used only when no part id

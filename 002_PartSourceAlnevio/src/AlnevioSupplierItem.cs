@@ -89,7 +89,7 @@ namespace PartSource.Alnevio
             if (diff < 60)
             {
                 var strVal = diff.ToString();
-                var needPluralForm = (strVal[strVal.Length - 1] == '1') && ((diff < 21) || (strVal[strVal.Length - 2] != '1'));
+                var needPluralForm = diff == 1;
 
                 return string.Format("Updated {0} {1} ago", strVal, needPluralForm ? "day" : "days");
             }
@@ -102,12 +102,10 @@ namespace PartSource.Alnevio
                 return string.Format("Updated {0} months ago", diffM);
             }
 
-            // 365-day years. For example, 350 days gives a year count of 1. When the count has one
-            // digit, the diffY < 21 test short-circuits, so the second-to-last character is never
-            // read.
+            // 365-day years. For example, 350 days gives a year count of 1.
             var diffY = Math.Round(diff / 365);
             var strDiffY = diffY.ToString();
-            var needPlForm = (strDiffY[strDiffY.Length - 1] == '1') && ((diffY < 21) || (strDiffY[strDiffY.Length - 2] != '1'));
+            var needPlForm = diffY == 1;
 
             return string.Format("Updated {0} {1} ago", strDiffY, needPlForm ? "year" : "years");
         }
