@@ -19,7 +19,7 @@ namespace Melnotro.Alnevio
 		public string EndPoint { get; set; }
 		public string Request { get; set; }
 		public string Response { get; set; }
-		public DateTime SrartDateTime { get; set; }
+		public DateTime StartDateTime { get; set; }
 		public TimeSpan OverallElapsed { get; set; }
 		public int ManagedThreadId { get; set; }
 	}
@@ -207,8 +207,7 @@ namespace Melnotro.Alnevio
 		private T ExecuteRequest<T>(object dto)
 		{
 			var responseString = ExecuteRequestAsString(dto);
-			var jsonResult = JsonConvert.DeserializeObject<T>(responseString);
-			return jsonResult;
+			return JsonConvert.DeserializeObject<T>(responseString);
 		}
 
 		private string ExecuteRequestAsString(object dto)
@@ -296,7 +295,7 @@ namespace Melnotro.Alnevio
 			{
 				requestInfo = new RequestInfo
 				{
-					SrartDateTime = DateTime.Now,
+					StartDateTime = DateTime.Now,
 					EndPoint = url,
 					Request = (skipLoggingDetails ? string.Empty : request),
 					ManagedThreadId = Thread.CurrentThread.ManagedThreadId
@@ -308,7 +307,7 @@ namespace Melnotro.Alnevio
 			if(requestInfo != null)
 			{
 				requestInfo.Response = (skipLoggingDetails ? string.Empty : response);
-				requestInfo.OverallElapsed = (DateTime.Now - requestInfo.SrartDateTime);
+				requestInfo.OverallElapsed = (DateTime.Now - requestInfo.StartDateTime);
 				LogRequest(requestInfo);
 			}
 			return response;

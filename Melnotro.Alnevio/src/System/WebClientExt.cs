@@ -68,8 +68,7 @@ namespace Melnotro.Alnevio.System
 			var response = r as HttpWebResponse;
 			if(response != null)
 			{
-				var cookies = response.Cookies;
-				CookieContainer.Add(cookies);
+				CookieContainer.Add(response.Cookies);
 			}
 		}
 
