@@ -106,17 +106,17 @@ namespace PartSource.Alnevio
         /// <returns>The search response result.</returns>
         public IEnumerable<PartSearchResult> SearchByKeyWord(PartSearchRequest request)
         {
-            var respose = new PartSearchResult { PartSourceName = AlnevioPartSourceName, PartSourceGuid = partSourceGuid };
+            var response = new PartSearchResult { PartSourceName = AlnevioPartSourceName, PartSourceGuid = partSourceGuid };
 
             // With no supplier selected, the web service is not called and an empty successful
             // page comes back, keeping the caller's offset.
             if (!this.preference.Value.SelectedSuppliers.Any())
             {
-                respose.IsSuccess = true;
-                respose.PartItems = new List<PartItem>();
-                respose.TotalNumber = 0;
-                respose.Offset = request.Offset;
-                return new List<PartSearchResult>() { respose };
+                response.IsSuccess = true;
+                response.PartItems = new List<PartItem>();
+                response.TotalNumber = 0;
+                response.Offset = request.Offset;
+                return new List<PartSearchResult>() { response };
             }
             var requestData = new RequestManufacturerComponentsForMelnotroEx
                               {
@@ -139,26 +139,26 @@ namespace PartSource.Alnevio
                         restResponse.ManufacturerComponents.Select(m => new PartIdentifierWithManufacturerComponentDetail { Details = m }), request.Options, showInStockOnly)
                         .Select(relationshipModel => new AlnevioSupplierItem(relationshipModel, this.preference.Value)).Cast<PartItem>().ToList();
 
-                respose.IsSuccess = true;
-                respose.PartItems = partItems;
-                respose.TotalNumber = restResponse.Total;
+                response.IsSuccess = true;
+                response.PartItems = partItems;
+                response.TotalNumber = restResponse.Total;
                 // The next offset is the start plus the number actually returned. For example,
                 // start 40 with 25 components gives 65, even when the page size was larger.
-                respose.Offset = requestData.Start + restResponse.ManufacturerComponents.Count;
+                response.Offset = requestData.Start + restResponse.ManufacturerComponents.Count;
             }
             catch (Exception ex)
             {
                 // Failures are reported in the result instead of being thrown, so the caller
                 // always gets exactly one result.
-                respose.IsSuccess = false;
-                respose.ErrorMessage = ex.Message;
+                response.IsSuccess = false;
+                response.ErrorMessage = ex.Message;
             }
-            return new List<PartSearchResult>() { respose };
+            return new List<PartSearchResult>() { response };
         }
 
         public IEnumerable<PartSearchResult> SearchBySupplierPartNumber(SupplierSearchRequest request)
         {
-            var respose = new PartSearchResult { PartSourceName = AlnevioPartSourceName, PartSourceGuid = partSourceGuid };
+            var response = new PartSearchResult { PartSourceName = AlnevioPartSourceName, PartSourceGuid = partSourceGuid };
             try
             {
                 #region request include option
@@ -189,15 +189,15 @@ namespace PartSource.Alnevio
                     Include = include,
                     ExactMatch = true
                 };
-                var componentsManufactureSupperlierResponseData = this.alnevioClient.GetSupplierComponentsByPartNumberForMelnotroRequest(requestData);
+                var componentPairs = this.alnevioClient.GetSupplierComponentsByPartNumberForMelnotroRequest(requestData);
 
                 // When nothing matches, IsSuccess is left unset and PartItems is not assigned.
-                if (componentsManufactureSupperlierResponseData.Any())
+                if (componentPairs.Any())
                 {
                     // Each returned pair becomes its own relationship holding exactly one supplier
                     // component.
                     var partItems =
-                        componentsManufactureSupperlierResponseData
+                        componentPairs
                             .Select(
                                 pair =>
                                 new AlnevioModelRelationship(request.Options, new List<MelnotroSupplierComponent> { pair.SupplierComponent }, new PartIdentifierWithManufacturerComponentDetail { Details = pair.ManufactureComponent })).ToList()
@@ -205,25 +205,25 @@ namespace PartSource.Alnevio
                                 alnevioModelRelationship => new AlnevioSupplierItem(alnevioModelRelationship, this.preference.Value))
                             .Cast<PartItem>().ToList();
 
-                    respose.IsSuccess = true;
-                    respose.PartItems = partItems;
-                    respose.TotalNumber = componentsManufactureSupperlierResponseData.Count;
+                    response.IsSuccess = true;
+                    response.PartItems = partItems;
+                    response.TotalNumber = componentPairs.Count;
                     // There is no paging here, so the offset equals the count returned, which is
                     // at most the limit of 99.
-                    respose.Offset = componentsManufactureSupperlierResponseData.Count;
+                    response.Offset = componentPairs.Count;
                 }
             }
             catch (Exception ex)
             {
-                respose.IsSuccess = false;
-                respose.ErrorMessage = ex.Message;
+                response.IsSuccess = false;
+                response.ErrorMessage = ex.Message;
             }
-            return new List<PartSearchResult>() { respose };
+            return new List<PartSearchResult>() { response };
         }
 
         public IEnumerable<PartSearchResult> SearchByManufacturerPartNumber(ManufacturerSearchRequest request)
         {
-            var respose = new PartSearchResult { PartSourceName = AlnevioPartSourceName, PartSourceGuid = this.partSourceGuid };
+            var response = new PartSearchResult { PartSourceName = AlnevioPartSourceName, PartSourceGuid = this.partSourceGuid };
             try
             {
                 var requestData = new RequestManufacturerComponentsByPartNumber
@@ -241,17 +241,17 @@ namespace PartSource.Alnevio
                         restResponse.Select(m => new PartIdentifierWithManufacturerComponentDetail { Details = m }), request.Options, false)
                         .Select(relationshipModel => new AlnevioSupplierItem(relationshipModel, this.preference.Value)).Cast<PartItem>().ToList();
 
-                respose.IsSuccess = true;
-                respose.PartItems = partItems;
-                respose.TotalNumber = restResponse.Count;
-                respose.Offset = restResponse.Count;
+                response.IsSuccess = true;
+                response.PartItems = partItems;
+                response.TotalNumber = restResponse.Count;
+                response.Offset = restResponse.Count;
             }
             catch (Exception ex)
             {
-                respose.IsSuccess = false;
-                respose.ErrorMessage = ex.Message;
+                response.IsSuccess = false;
+                response.ErrorMessage = ex.Message;
             }
-            return new List<PartSearchResult>() { respose };
+            return new List<PartSearchResult>() { response };
         }
 
         public int GetTypeOfPartChoice()
@@ -309,8 +309,7 @@ namespace PartSource.Alnevio
             try
             {
                 var requestData = new RequestPartNumberSuggestion { PartNumber = partNumber, Limit = 10 };
-                var result = this.alnevioClient.GetPartNumberSuggestion(requestData);
-                return result;
+                return this.alnevioClient.GetPartNumberSuggestion(requestData);
             }
             catch
             {

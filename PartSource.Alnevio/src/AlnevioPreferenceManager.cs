@@ -15,14 +15,14 @@ namespace PartSource.Alnevio
 
         public PartSourcePreference GetPreferences()
         {
-            var declarePreference = this.preferenceRepository.LoadSettings();
+            var settings = this.preferenceRepository.LoadSettings();
             // An empty or missing stored setting falls back to the default preference rather than
             // deserializing nothing.
-            if (!string.IsNullOrEmpty(declarePreference))
+            if (!string.IsNullOrEmpty(settings))
             {
                 // The stored JSON is read back as the concrete AlnevioPreference, so the caller can
                 // cast the result to that type.
-                return JsonConvert.DeserializeObject<AlnevioPreference>(declarePreference);
+                return JsonConvert.DeserializeObject<AlnevioPreference>(settings);
             }
             return AlnevioPreference.GetDefaultPreference();
         }

@@ -41,7 +41,7 @@ namespace PartSource.Alnevio
         private static readonly Lazy<List<Supplier>> AllDefaultSuppliers = new Lazy<List<Supplier>>(GetDefaultSuppliers);
 
         /// <summary>Lazy type, filled with the built-in currencies, disabled.</summary>
-        private static readonly Lazy<List<CurrencyOrder>> AllAvailableCurrencies = new Lazy<List<CurrencyOrder>>(GetAvaliableCurrencies);
+        private static readonly Lazy<List<CurrencyOrder>> AllAvailableCurrencies = new Lazy<List<CurrencyOrder>>(GetAvailableCurrencies);
 
         /// <summary>Lazy type, filled with the built-in currencies, enabled.</summary>
         private static readonly Lazy<List<CurrencyOrder>> AllDefaultCurrencies = new Lazy<List<CurrencyOrder>>(GetDefaultCurrencies);
@@ -183,7 +183,7 @@ namespace PartSource.Alnevio
         }
 
         /// <summary>Gets available currencies.</summary>
-        private static List<CurrencyOrder> GetAvaliableCurrencies()
+        private static List<CurrencyOrder> GetAvailableCurrencies()
         {
             return GetCurrencyList(false);
         }
@@ -201,7 +201,7 @@ namespace PartSource.Alnevio
             // LocationOrder instances. Changing Enabled on one cannot affect the other.
             List<LocationOrder> locationOrders =
                 JsonConvert.DeserializeObject<List<LocationOrder>>(
-                    Utils.ConvertToJsonString(Resources.SupplierLocatiotions),
+                    Utils.ConvertToJsonString(Resources.SupplierLocations),
                     new JsonSerializerSettings() { Formatting = Formatting.None });
             foreach (LocationOrder locationOrder in locationOrders)
             {

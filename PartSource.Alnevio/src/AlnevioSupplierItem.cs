@@ -32,10 +32,10 @@ namespace PartSource.Alnevio
 
             // Datasheet links exist only on the MelnotroManufacturerComponent subtype, so other
             // detail types leave DocumentItems unset.
-            var melnotroDetaild = alnevioModel.ManufacturerComponent.Details as MelnotroManufacturerComponent;
-            if (alnevioModel.Options.IncludeManufacturDocuments() && (melnotroDetaild != null) && (melnotroDetaild.DatasheetURLs != null))
+            var melnotroDetails = alnevioModel.ManufacturerComponent.Details as MelnotroManufacturerComponent;
+            if (alnevioModel.Options.IncludeManufacturDocuments() && (melnotroDetails != null) && (melnotroDetails.DatasheetURLs != null))
             {
-                DocumentItems = new List<string>(melnotroDetaild.DatasheetURLs);
+                DocumentItems = new List<string>(melnotroDetails.DatasheetURLs);
             }
 
             if (alnevioModel.Options.IncludeManufacturParameters())
@@ -88,10 +88,9 @@ namespace PartSource.Alnevio
 
             if (diff < 60)
             {
-                var strVal = diff.ToString();
-                var needPluralForm = diff == 1;
+                var needSingularForm = diff == 1;
 
-                return string.Format("Updated {0} {1} ago", strVal, needPluralForm ? "day" : "days");
+                return string.Format("Updated {0} {1} ago", diff, needSingularForm ? "day" : "days");
             }
 
             // Thirty-day months. For example, 90 days gives "Updated 3 months ago", and 350 days
@@ -104,10 +103,9 @@ namespace PartSource.Alnevio
 
             // 365-day years. For example, 350 days gives a year count of 1.
             var diffY = Math.Round(diff / 365);
-            var strDiffY = diffY.ToString();
-            var needPlForm = diffY == 1;
+            var needSingularYearForm = diffY == 1;
 
-            return string.Format("Updated {0} {1} ago", strDiffY, needPlForm ? "year" : "years");
+            return string.Format("Updated {0} {1} ago", diffY, needSingularYearForm ? "year" : "years");
         }
 
         private SupplierItem ConvertSupplierItems(MelnotroSupplierComponent supplierComponent, List<string> options)
@@ -179,9 +177,8 @@ namespace PartSource.Alnevio
                 return null;
             }
 
-            // Despite the name, duplicates are not removed. The list keeps one entry per stock
-            // row, in source order.
-            var uniqueLocations = supplierComponent.StockItems.Select(l => l.LocationName).ToList();
+            // Duplicates are not removed. The list keeps one entry per stock row, in source order.
+            var locations = supplierComponent.StockItems.Select(l => l.LocationName).ToList();
             // With a single stock row there is nothing to rank, so the user's location order is
             // not consulted.
             if (supplierComponent.StockItems.Count() == 1)
@@ -189,9 +186,7 @@ namespace PartSource.Alnevio
                 return new List<string>() { supplierComponent.StockItems.First().LocationName };
             }
 
-            var orderedLocations = AlnevioSupplierLocation.OrderAlnevioSupplierByUserOrder(uniqueLocations, preference.OrderedLocations);
-
-            return orderedLocations;
+            return AlnevioSupplierLocation.OrderAlnevioSupplierByUserOrder(locations, preference.OrderedLocations);
         }
 
         private IEnumerable<StockItem> GetStockItems(MelnotroSupplierComponent supplierComponent, IEnumerable<string> preferedLocations)
@@ -253,7 +248,7 @@ namespace PartSource.Alnevio
                     if (preferedPrices.Any())
                     {
                         currency = preferedPrices.First().CurrencyName;
-                        return ConvertCivaPriceBreaks(preferedPrices);
+                        return ConvertPriceBreaks(preferedPrices);
                     }
                 }
             }
@@ -276,7 +271,7 @@ namespace PartSource.Alnevio
                 currency = preferedPrices.First().CurrencyName;
             }
 
-            return ConvertCivaPriceBreaks(preferedPrices);
+            return ConvertPriceBreaks(preferedPrices);
         }
 
         private IEnumerable<ParameterItem> GetTechnicalParameters(ManufacturerComponentDetail component)
@@ -307,7 +302,7 @@ namespace PartSource.Alnevio
             }).ToList();
         }
 
-        private IEnumerable<PriceItem> ConvertCivaPriceBreaks(IEnumerable<CurrentPriceBreak> priceBreaks)
+        private IEnumerable<PriceItem> ConvertPriceBreaks(IEnumerable<CurrentPriceBreak> priceBreaks)
         {
             if (priceBreaks == null)
             {
@@ -346,16 +341,14 @@ namespace PartSource.Alnevio
                 return null;
             }
 
-            var res = (from alnevioPrice in supplierComponent.PriceBreaks
-                       join prefPrice in preference.OrderedCurrencies
-                       on alnevioPrice.CurrencyName.ToLower() equals prefPrice.CurrencyCode.ToLower()
-                       select new { alnevioPrice, prefPrice })
-                       .Where(a => a.prefPrice.Enabled)
-                       .OrderBy(a => a.prefPrice.Order)
-                       .Select(a => a.alnevioPrice.CurrencyName)
-                       .FirstOrDefault();
-
-            return res;
+            return (from alnevioPrice in supplierComponent.PriceBreaks
+                    join prefPrice in preference.OrderedCurrencies
+                    on alnevioPrice.CurrencyName.ToLower() equals prefPrice.CurrencyCode.ToLower()
+                    select new { alnevioPrice, prefPrice })
+                    .Where(a => a.prefPrice.Enabled)
+                    .OrderBy(a => a.prefPrice.Order)
+                    .Select(a => a.alnevioPrice.CurrencyName)
+                    .FirstOrDefault();
         }
     }
 }

@@ -70,9 +70,9 @@ namespace PartSource.Alnevio
                 // empty list, not null.
                 foreach (var manufacturerComponent in manufacturerComponents)
                 {
-                    var mSuppliersComponent = supplierComponents
+                    var partSupplierComponents = supplierComponents
                         .Where(s => manufacturerComponent.Details.ManufacturerComponentId.Equals(s.ManufacturerComponentId)).ToList();
-                    modelRelationships.Add(new AlnevioModelRelationship(options, mSuppliersComponent, manufacturerComponent));
+                    modelRelationships.Add(new AlnevioModelRelationship(options, partSupplierComponents, manufacturerComponent));
                 }
             }
 
@@ -87,7 +87,7 @@ namespace PartSource.Alnevio
             // order of the results is therefore not defined.
             var result = new ConcurrentBag<Dto.MelnotroSupplierComponent>();
             // Ids are sent in batches of 10, so 25 components give 3 requests.
-            var chunksMan = manufacturerComponents.Select(c => c.ManufacturerComponentId).ToList().ChunkBy(10);
+            var chunks = manufacturerComponents.Select(c => c.ManufacturerComponentId).ToList().ChunkBy(10);
             var supplierIds = preferences.GetSelectedSuppliersWithoutNative().Select(s => s.SupId).ToList();
             // With no selected suppliers, other than the native one, no request is made and the
             // result is empty.
@@ -99,7 +99,7 @@ namespace PartSource.Alnevio
             // Batches run concurrently on the shared client. A failure in any batch surfaces as an
             // AggregateException from Parallel.ForEach.
             Parallel.ForEach(
-                chunksMan,
+                chunks,
                 chunk =>
                 {
                     var param = new Dto.RequestSupplierComponentsForMelnotro()

@@ -10,9 +10,9 @@ namespace PartSource.Alnevio.Properties
         /// <summary>
         /// The supplier locations as JSON: Id, LocationName and Order of each.
         /// </summary>
-        internal static byte[] SupplierLocatiotions
+        internal static byte[] SupplierLocations
         {
-            get { return Read("SupplierLocatiotions.json"); }
+            get { return Read("SupplierLocations.json"); }
         }
 
         private static byte[] Read(string name)
