@@ -79,9 +79,9 @@ namespace TelviDex
             ADStrings result = new ADStrings();
             // Assumes preferences were loaded; a null Preference here throws.
             var selectedSuppliers = supplierPreferences.Preference.SelectedSuppliers;
-            foreach (var supplierName in selectedSuppliers)
+            foreach (var supplier in selectedSuppliers)
             {
-                result.Add(supplierName.SupName);
+                result.Add(supplier.SupName);
             }
             return result;
         }
@@ -91,15 +91,15 @@ namespace TelviDex
         public void SetActiveNativeSuppliers(object argSupplierNames)
         {
             // Anything that is not an IStrings is ignored and leaves the current list unchanged.
-            var ids = argSupplierNames as IStrings;
-            if (ids != null)
+            var supplierNames = argSupplierNames as IStrings;
+            if (supplierNames != null)
             {
                 // The list is replaced, not merged, and names are upper-cased so later comparisons
                 // can be case-insensitive.
                 supplierPreferences.Preference.NativeSuppliers.Clear();
-                for (int i = 0; i < ids.GetCount(); i++)
+                for (int i = 0; i < supplierNames.GetCount(); i++)
                 {
-                    supplierPreferences.Preference.NativeSuppliers.Add(ids.GetItem(i).ToUpper());
+                    supplierPreferences.Preference.NativeSuppliers.Add(supplierNames.GetItem(i).ToUpper());
                 }
             }
         }

@@ -438,10 +438,10 @@ namespace TelviDex
             // is applied by matching supplier Id; stored suppliers not present in the list are
             // ignored.
             FullRefreshSupplierList(false);
-            TreeListColumn colSuppierId = listOfSuppliers.Columns[CFieldSupplierSupplierId];
+            TreeListColumn colSupplierId = listOfSuppliers.Columns[CFieldSupplierSupplierId];
             foreach (var selectedSupplier in supplierPreferences.Preference.SelectedSuppliers)
             {
-                TreeListNode node = listOfSuppliers.Nodes.FirstOrDefault(n => object.Equals(selectedSupplier.SupId, n.GetValue(colSuppierId)));
+                TreeListNode node = listOfSuppliers.Nodes.FirstOrDefault(n => object.Equals(selectedSupplier.SupId, n.GetValue(colSupplierId)));
                 if (node != null)
                     node.SetValue(CFieldSupplierEnabled, true);
             }
@@ -460,11 +460,11 @@ namespace TelviDex
         private void FullRefreshSupplierList(bool isRestoreSelection)
         {
             List<Supplier> suppliers = null;
-            List<Supplier> selectedsuppliers = null;
+            List<Supplier> selectedSuppliers = null;
             if (isRestoreSelection)
             {
                 suppliers = new List<Supplier>();
-                selectedsuppliers = new List<Supplier>();
+                selectedSuppliers = new List<Supplier>();
 
                 // The current suppliers and their check states are captured before the list is
                 // cleared, because clearing the nodes loses the check values.
@@ -475,18 +475,18 @@ namespace TelviDex
                     var checkEditorValue = node.GetValue(CFieldSupplierEnabled);
                     if (checkEditorValue != null && (bool)checkEditorValue)
                     {
-                        selectedsuppliers.Add(supplier);
+                        selectedSuppliers.Add(supplier);
                     }
                 }
             }
-;
+
             // Only enabled locations feed the supplier query, so the supplier list always follows
             // the location checkboxes; with no location enabled it is built from an empty list.
-            var supplineList = AlnevioSettings.GetSuppliersByLocations(GetSelectedLocations()).OrderBy(c => c.SupName);
+            var availableSuppliers = AlnevioSettings.GetSuppliersByLocations(GetSelectedLocations()).OrderBy(c => c.SupName);
 
             listOfSuppliers.Nodes.Clear();
 
-            foreach (var supplier in supplineList)
+            foreach (var supplier in availableSuppliers)
             {
                 // The node values follow the column order Id, Name, Verified, Enabled; the
                 // Verified cell holds the first working image for preferred suppliers and null
@@ -497,17 +497,17 @@ namespace TelviDex
             }
             if (isRestoreSelection)
             {
-                TreeListColumn colSuppierIdNew = listOfSuppliers.Columns[CFieldSupplierSupplierId];
+                TreeListColumn colSupplierIdNew = listOfSuppliers.Columns[CFieldSupplierSupplierId];
                 foreach (TreeListNode nodeNew in listOfSuppliers.Nodes.ToList())
                 {
-                    object nodeSupplierId = nodeNew.GetValue(colSuppierIdNew);
+                    object nodeSupplierId = nodeNew.GetValue(colSupplierIdNew);
                     // A supplier that was already listed before the refresh keeps its previous
                     // check state, so a user's unticked suppliers stay unticked after a region is
                     // toggled.
                     Supplier originalSupplierStat = suppliers.FirstOrDefault(c => object.Equals(c.SupId, nodeSupplierId));
                     if (originalSupplierStat != null)
                     {
-                        Supplier selectedSupplierStat = selectedsuppliers.FirstOrDefault(c => object.Equals(c.SupId, nodeSupplierId));
+                        Supplier selectedSupplierStat = selectedSuppliers.FirstOrDefault(c => object.Equals(c.SupId, nodeSupplierId));
                         if (selectedSupplierStat != null)
                         {
                             nodeNew.SetValue(CFieldSupplierEnabled, true);

@@ -15,7 +15,7 @@ namespace TelviDex
     /// </summary>
     public class TelviDexSearchHandler : SupplierSearchHandler
     {
-        private const string SourceId = "7A819525-F41E-4ADC-9CD0-9D9FA8B5FCE8";
+        private const string SourceId = AlnevioPartSource.AlnevioPartSourceGuid;
 
         private readonly TelviDexPreferences supplierPreferences;
         /// <summary>
