@@ -100,20 +100,19 @@ namespace SupplierPreferences
 
             try
             {
-                var val = value;
                 switch (Type.GetTypeCode(typeof(T)))
                 {
                     case TypeCode.Boolean:
-                        optionsWriter.WriteBoolean(sectionName, propertyName, Convert.ToBoolean(val));
+                        optionsWriter.WriteBoolean(sectionName, propertyName, Convert.ToBoolean(value));
                         break;
                     case TypeCode.String:
-                        optionsWriter.WriteString(sectionName, propertyName, Convert.ToString(val));
+                        optionsWriter.WriteString(sectionName, propertyName, Convert.ToString(value));
                         break;
                     case TypeCode.Int32:
-                        optionsWriter.WriteInteger(sectionName, propertyName, Convert.ToInt32(val));
+                        optionsWriter.WriteInteger(sectionName, propertyName, Convert.ToInt32(value));
                         break;
                     case TypeCode.Double:
-                        optionsWriter.WriteDouble(sectionName, propertyName, Convert.ToDouble(val));
+                        optionsWriter.WriteDouble(sectionName, propertyName, Convert.ToDouble(value));
                         break;
                     default:
                         throw new Exception(String.Format("Type '{0}' not supported", typeof(T).Name));
@@ -240,17 +239,16 @@ namespace SupplierPreferences
 
             try
             {
-                var val = defaultValue;
                 switch (Type.GetTypeCode(typeof(T)))
                 {
                     case TypeCode.Boolean:
-                        return (T)Convert.ChangeType(optionsReader.ReadBoolean(sectionName, propertyName, Convert.ToBoolean(val)), typeof(T));
+                        return (T)Convert.ChangeType(optionsReader.ReadBoolean(sectionName, propertyName, Convert.ToBoolean(defaultValue)), typeof(T));
                     case TypeCode.String:
-                        return (T)Convert.ChangeType(optionsReader.ReadString(sectionName, propertyName, Convert.ToString(val)), typeof(T));
+                        return (T)Convert.ChangeType(optionsReader.ReadString(sectionName, propertyName, Convert.ToString(defaultValue)), typeof(T));
                     case TypeCode.Int32:
-                        return (T)Convert.ChangeType(optionsReader.ReadInteger(sectionName, propertyName, Convert.ToInt32(val)), typeof(T));
+                        return (T)Convert.ChangeType(optionsReader.ReadInteger(sectionName, propertyName, Convert.ToInt32(defaultValue)), typeof(T));
                     case TypeCode.Double:
-                        return (T)Convert.ChangeType(optionsReader.ReadDouble(sectionName, propertyName, Convert.ToDouble(val)), typeof(T));
+                        return (T)Convert.ChangeType(optionsReader.ReadDouble(sectionName, propertyName, Convert.ToDouble(defaultValue)), typeof(T));
                     default:
                         throw new Exception(String.Format("Type '{0}' not supported", typeof(T).Name));
                 }
